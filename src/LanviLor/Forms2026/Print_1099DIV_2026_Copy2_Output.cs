@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Reflection;
-using WelmeTixInterfaces;
-using WelmeTixInterfaces.Forms2026;
+using FireFormInterfaces;
+using FireFormInterfaces.Forms2026;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Concurrent;
 using System.Data.Common;
-using WelmeTixData;
-using WelmeTixData.Forms2026;
+using FireFormData;
+using FireFormData.Forms2026;
 
 namespace LanviLor.Forms2026
 {

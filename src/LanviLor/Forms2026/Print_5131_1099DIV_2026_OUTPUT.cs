@@ -1,7 +1,7 @@
-using WelmeTixData;
-using WelmeTixData.Forms2026;
-using WelmeTixInterfaces;
-using WelmeTixInterfaces.Forms2026;
+using FireFormData;
+using FireFormData.Forms2026;
+using FireFormInterfaces;
+using FireFormInterfaces.Forms2026;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -27,7 +27,7 @@ namespace FireForms.Tests
                 PAYERS_state_ = "IL",
                 PAYERS_postal_code_ = "62704",
                 PAYERS_telephone_no_ = "(217) 555-0100",
-                RECIPIENTS_TIN_ = "123-45-6789",
+                RECIPIENTS_TIN_ = "987-65-4321",
                 RECIPIENTS_name_1_ = "Jane",
                 RECIPIENTS_name_2_ = recipientLastName,
                 RECIPIENTS_street_address_1_ = "2 Oak Ave",

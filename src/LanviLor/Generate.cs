@@ -35,8 +35,8 @@ namespace LanviLor
         }
 
         /// <summary>
-        /// Fills a new page from the field list. A name the template lacks is skipped; a string is
-        /// written as it is, a decimal with two decimals and a true bool as "X".
+        /// Fills a new page from the field list. A name the template lacks, and an empty value, is
+        /// skipped; a string is written as it is, a decimal with two decimals and a true bool as "X".
         /// </summary>
         public void ApplyDataToPage(List<FieldData> data)
         {
@@ -45,10 +45,13 @@ namespace LanviLor
             var output = new MemoryStream();
             var stamper = new PdfStamper(reader, output);
             var fields = stamper.AcroFields;
+            var filled = new HashSet<string>();
             foreach (var item in data)
             {
+                // The first value for a name wins, so the DefaultData that follows a form's own
+                // fields fills only the fields that the form leaves empty.
                 var text = ToText(item);
-                if (text != null && fields.Fields.ContainsKey(item.Name))
+                if (text != null && fields.Fields.ContainsKey(item.Name) && filled.Add(item.Name))
                 {
                     fields.SetField(item.Name, text);
                 }

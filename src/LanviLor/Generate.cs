@@ -65,9 +65,9 @@ namespace LanviLor
                     var size = reader.GetPageSize(page);
                     var content = stamper.GetOverContent(page);
                     content.BeginText();
-                    content.SetFontAndSize(font, 72);
-                    content.SetGrayFill(0.75f);
-                    content.ShowTextAligned(Element.ALIGN_CENTER, "DRAFT", size.Width / 2, size.Height / 2, 45);
+                    content.SetFontAndSize(font, 24);
+                    content.SetGrayFill(0.5f);
+                    content.ShowTextAligned(Element.ALIGN_RIGHT, "DRAFT", size.Width - 36, size.Height - 30, 0);
                     content.EndText();
                 }
             }

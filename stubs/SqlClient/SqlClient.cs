@@ -136,7 +136,7 @@ namespace System.Data.SqlClient
                     tables.Add(table);
                     sql = TSql.ReplaceParameter(sql, parameter.ParameterName, table);
                 }
-                var command = NewCommand(sql);
+                using var command = NewCommand(sql);
                 foreach (var parameter in Parameters.Where(q => q.SqlDbType != SqlDbType.Structured))
                 {
                     var name = parameter.ParameterName.StartsWith("@") ? parameter.ParameterName : "@" + parameter.ParameterName;
@@ -148,7 +148,7 @@ namespace System.Data.SqlClient
             {
                 foreach (var table in tables)
                 {
-                    NewCommand("DROP TABLE IF EXISTS " + table).ExecuteNonQuery();
+                    Execute("DROP TABLE IF EXISTS " + table);
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace System.Data.SqlClient
         {
             var typeName = parameter.TypeName.Replace("[", "").Replace("]", "");
             var columns = new List<(string Name, string Type)>();
-            var info = NewCommand("SELECT name, type FROM pragma_table_info(@type) ORDER BY cid");
+            using var info = NewCommand("SELECT name, type FROM pragma_table_info(@type) ORDER BY cid");
             info.Parameters.AddWithValue("@type", typeName);
             using (var reader = info.ExecuteReader())
             {
@@ -170,12 +170,12 @@ namespace System.Data.SqlClient
             {
                 throw new InvalidOperationException($"Column, parameter, or variable {parameter.ParameterName}: Cannot find data type {parameter.TypeName}.");
             }
-            NewCommand("DROP TABLE IF EXISTS " + table).ExecuteNonQuery();
-            NewCommand($"CREATE TABLE {table} ({string.Join(", ", columns.Select(q => $"[{q.Name}] {q.Type}"))})").ExecuteNonQuery();
+            Execute("DROP TABLE IF EXISTS " + table);
+            Execute($"CREATE TABLE {table} ({string.Join(", ", columns.Select(q => $"[{q.Name}] {q.Type}"))})");
 
             // The rows are matched to the table type by position, as SQL Server does.
             var rows = (DataTable)parameter.Value;
-            var insert = NewCommand($"INSERT INTO {table} VALUES ({string.Join(", ", columns.Select((q, i) => "@p" + i))})");
+            using var insert = NewCommand($"INSERT INTO {table} VALUES ({string.Join(", ", columns.Select((q, i) => "@p" + i))})");
             foreach (DataRow row in rows.Rows)
             {
                 insert.Parameters.Clear();
@@ -194,6 +194,12 @@ namespace System.Data.SqlClient
                 return DBNull.Value;
             }
             return Convert.ChangeType(value, TSql.ClrType(declaredType), culture);
+        }
+
+        private void Execute(string sql)
+        {
+            using var command = NewCommand(sql);
+            command.ExecuteNonQuery();
         }
 
         private SqliteCommand NewCommand(string sql)

@@ -51,7 +51,7 @@ namespace LanviLor
                 // The first value for a name wins, so the DefaultData that follows a form's own
                 // fields fills only the fields that the form leaves empty.
                 var text = ToText(item);
-                if (text != null && fields.Fields.ContainsKey(item.Name) && filled.Add(item.Name))
+                if (!string.IsNullOrEmpty(text) && fields.Fields.ContainsKey(item.Name) && filled.Add(item.Name))
                 {
                     fields.SetField(item.Name, text);
                 }

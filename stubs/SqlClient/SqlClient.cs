@@ -132,8 +132,8 @@ namespace System.Data.SqlClient
                 foreach (var parameter in Parameters.Where(q => q.SqlDbType == SqlDbType.Structured))
                 {
                     var table = "temp.[" + parameter.ParameterName + "]";
-                    FillTableParameter(table, parameter);
                     tables.Add(table);
+                    FillTableParameter(table, parameter);
                     sql = TSql.ReplaceParameter(sql, parameter.ParameterName, table);
                 }
                 using var command = NewCommand(sql);
@@ -166,11 +166,6 @@ namespace System.Data.SqlClient
                     columns.Add((reader.GetString(0), reader.GetString(1)));
                 }
             }
-            if (columns.Count == 0)
-            {
-                throw new InvalidOperationException($"Column, parameter, or variable {parameter.ParameterName}: Cannot find data type {parameter.TypeName}.");
-            }
-            Execute("DROP TABLE IF EXISTS " + table);
             Execute($"CREATE TABLE {table} ({string.Join(", ", columns.Select(q => $"[{q.Name}] {q.Type}"))})");
 
             // The rows are matched to the table type by position, as SQL Server does.

@@ -20,7 +20,10 @@ namespace LanviLor
             return Join(", ", City, stateZipCountry);
         }
 
-        private static string Join(string separator, params string[] parts)
+        /// <summary>
+        /// The non-empty parts, trimmed, joined by the separator.
+        /// </summary>
+        internal static string Join(string separator, params string[] parts)
         {
             return string.Join(separator, parts.Where(q => !string.IsNullOrWhiteSpace(q)).Select(q => q.Trim()));
         }

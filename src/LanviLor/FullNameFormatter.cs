@@ -1,7 +1,5 @@
 namespace LanviLor
 {
-    using System.Linq;
-
     /// <summary>
     /// Joins a person's name parts with single spaces, leaving empty parts out.
     /// </summary>
@@ -14,7 +12,7 @@ namespace LanviLor
 
         public string Format()
         {
-            return string.Join(" ", new[] { First, Middle, Last, Suffix }.Where(q => !string.IsNullOrWhiteSpace(q)).Select(q => q.Trim()));
+            return CityStateZipCountryFormatter.Join(" ", First, Middle, Last, Suffix);
         }
     }
 

@@ -25,16 +25,19 @@ namespace FireForms.Tests
         [InlineData(typeof(Print_5131_1099DIV_2026_OUTPUT))]
         [InlineData(typeof(Print_5131_1099DIV_2026_Backer))]
         [InlineData(typeof(Print_5132_1099DIV_2026_Copy2_1_Output))]
-        public void PrintToPdfCarriesBothForms(Type layout)
+        public void PrintToPdfCarriesBothFormsInEitherKind(Type layout)
         {
             var print = (IPrint)Activator.CreateInstance(layout);
-            var text = string.Join("\n", TestSupport.PdfPages(print.PrintToPDF(TwoForms(), new PrintParameters())));
+            foreach (var kind in new[] { PrintParameters.FormKindEnum.Shared, PrintParameters.FormKindEnum.Recipient })
+            {
+                var text = string.Join("\n", TestSupport.PdfPages(print.PrintToPDF(TwoForms(), new PrintParameters { FormKind = kind })));
 
-            Assert.Contains("Jane Doe", text);
-            Assert.Contains("Jane Roe", text);
-            Assert.Contains("Acme Funds Inc", text);
-            Assert.Contains("1000.00", text);
-            Assert.Contains("ACCT-2", text);
+                Assert.Contains("Jane Doe", text);
+                Assert.Contains("Jane Roe", text);
+                Assert.Contains("Acme Funds Inc", text);
+                Assert.Contains("1000.00", text);
+                Assert.Contains("ACCT-2", text);
+            }
         }
 
         [Fact]

@@ -24,7 +24,7 @@ namespace LanviLor.Forms2026
         /// Passed to FillFormsData as the number of form slots per page, and used as the suffix
         /// range for numbered field names.
         /// </summary>
-        public const int FORMS_PER_PAGE = 0;
+        public const int FORMS_PER_PAGE = 1;
         /// <summary>
         /// Keeps only objects implementing I_1099_DIV, in their input order. Other objects are
         /// dropped silently.

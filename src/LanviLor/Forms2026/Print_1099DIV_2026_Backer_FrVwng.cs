@@ -69,7 +69,7 @@ namespace LanviLor.Forms2026
 
             // The PDF is round-tripped through a temp file into a MemoryStream, so the file can be
             // deleted. The position is rewound to 0 before returning.
-            var tempFile = System.IO.Path.GetTempFileName();
+            var tempFile = Path.GetTempFileName();
             gen.Save(tempFile);
             var output = new MemoryStream(File.ReadAllBytes(tempFile));
             output.Position = 0;

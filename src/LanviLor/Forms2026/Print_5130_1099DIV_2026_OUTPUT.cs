@@ -18,7 +18,7 @@ namespace LanviLor.Forms2026
     /// Print layout for 1099-DIV 2026 that puts two forms on each page of the embedded template.
     /// </summary>
     [FormType("1099-DIV")]
-    [FormYear((short)2026)]
+    [FormYear(2026)]
     [Print("5130-1099DIV-2026-OUTPUT.pdf")]
     public class Print_5130_1099DIV_2026_OUTPUT : IPrint, IPhysicalPrint
     {

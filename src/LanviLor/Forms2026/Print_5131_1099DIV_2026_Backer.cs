@@ -73,7 +73,7 @@ namespace LanviLor.Forms2026
 
             // The PDF is saved to a temp file and read fully into memory, so the file can be
             // deleted before returning. Position is reset so callers read from the first byte.
-            var tempFile = System.IO.Path.GetTempFileName();
+            var tempFile = Path.GetTempFileName();
             gen.Save(tempFile);
             var output = new MemoryStream(File.ReadAllBytes(tempFile));
             output.Position = 0;

@@ -68,7 +68,7 @@ namespace LanviLor.Forms2026
 
             // The PDF is copied from a temp file into memory, and the file is deleted afterwards.
             // The position is reset so the stream is read from the start.
-            var tempFile = System.IO.Path.GetTempFileName();
+            var tempFile = Path.GetTempFileName();
             gen.Save(tempFile);
             var output = new MemoryStream(File.ReadAllBytes(tempFile));
             output.Position = 0;

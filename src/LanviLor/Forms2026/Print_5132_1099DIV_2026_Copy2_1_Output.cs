@@ -19,7 +19,7 @@ namespace LanviLor.Forms2026
     /// template.
     /// </summary>
     [FormType("1099-DIV")]
-    [FormYear((short)2026)]
+    [FormYear(2026)]
     [Print("5132-1099DIV-2026-Copy2-1-Output.pdf")]
     public class Print_5132_1099DIV_2026_Copy2_1_Output : IPrint, IPhysicalPrint
     {

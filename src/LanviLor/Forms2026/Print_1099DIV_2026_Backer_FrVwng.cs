@@ -46,25 +46,23 @@ namespace LanviLor.Forms2026
                 throw new Exception("No printable forms found");
             }
 
-            var dataReference = new List<List<FieldData>>();
+            var data = new List<List<FieldData>>();
             foreach (var item in printableItems)
             {
-                var asParent = item as _1099_DIV;
-                var fieldData = asParent.ToFieldData();
-                dataReference.Add(fieldData);
+                data.Add((item as _1099_DIV).ToFieldData());
             }
 
             // Recipient kind repeats a recipient across the page's slots. Here that gives a single
             // copy.
-            var filledForms = FillFormsData(dataReference, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
+            var filledForms = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
 
             var assembly = Assembly.GetExecutingAssembly();
-            var resourcePath = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate gen = new Generate(resourcePath, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
+            var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+            Generate gen = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
 
-            foreach (var formData in filledForms)
+            foreach (var pageData in filledForms)
             {
-                gen.ApplyDataToPage(formData);
+                gen.ApplyDataToPage(pageData);
             }
 
             // The PDF is round-tripped through a temp file into a MemoryStream, so the file can be
@@ -86,23 +84,21 @@ namespace LanviLor.Forms2026
                 throw new Exception("No printable forms found");
             }
 
-            var dataReference = new List<List<FieldData>>();
+            var data = new List<List<FieldData>>();
             foreach (var item in printableItems)
             {
-                var asParent = item as _1099_DIV;
-                var fieldData = asParent.ToFieldData();
-                dataReference.Add(fieldData);
+                data.Add((item as _1099_DIV).ToFieldData());
             }
 
-            var filledForms = FillFormsData(dataReference, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
+            var filledForms = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
 
             var assembly = Assembly.GetExecutingAssembly();
-            var resourcePath = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate gen = new Generate(resourcePath, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
+            var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+            Generate gen = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
 
-            foreach (var formData in filledForms)
+            foreach (var pageData in filledForms)
             {
-                gen.ApplyDataToPage(formData);
+                gen.ApplyDataToPage(pageData);
             }
 
             var paths = gen.SaveToFiles();
@@ -120,21 +116,21 @@ namespace LanviLor.Forms2026
             List<List<FieldData>> results = new List<List<FieldData>>();
             if (sameRecipientPerPage)
             {
-                foreach (var item in data)
+                foreach (var formFields in data)
                 {
                     var formPage = new List<FieldData>();
                     // Slots run from 1 to numberOfFormsPerPage. The whole default data set is
                     // added once for each slot.
                     for (int i = 1; i <= numberOfFormsPerPage; i++)
                     {
-                        foreach (var form in item)
+                        foreach (var field in formFields)
                         {
-                            var form_cloned = form.Clone();
-                            if (form_cloned.Name.Contains("#"))
+                            var clonedField = field.Clone();
+                            if (clonedField.Name.Contains("#"))
                             {
-                                form_cloned.Name = form_cloned.Name + i.ToString();
+                                clonedField.Name = clonedField.Name + i.ToString();
                             }
-                            formPage.Add(form_cloned);
+                            formPage.Add(clonedField);
                         }
                         if (defaultData.Count > 0)
                         {
@@ -148,16 +144,16 @@ namespace LanviLor.Forms2026
             {
                 var formNo = 1;
                 var setOfForms = new List<FieldData>();
-                foreach (var item in data)
+                foreach (var formFields in data)
                 {
-                    foreach (var form in item)
+                    foreach (var field in formFields)
                     {
-                        var form_cloned = form.Clone();
-                        if (form_cloned.Name.Contains("#"))
+                        var clonedField = field.Clone();
+                        if (clonedField.Name.Contains("#"))
                         {
-                            form_cloned.Name = form_cloned.Name + formNo.ToString();
+                            clonedField.Name = clonedField.Name + formNo.ToString();
                         }
-                        setOfForms.Add(form_cloned);
+                        setOfForms.Add(clonedField);
                     }
 
                     if (defaultData.Count > 0)

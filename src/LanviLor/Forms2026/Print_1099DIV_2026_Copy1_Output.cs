@@ -38,10 +38,10 @@ namespace LanviLor.Forms2026
         /// </summary>
         public List<I_1099_DIV> ExtractOperableItems(List<object> objects)
         {
-            Type t1 = typeof(I_1099_DIV);
+            Type targetType = typeof(I_1099_DIV);
 
             var items = objects
-                    .Where(q => t1.IsAssignableFrom(q.GetType()))
+                    .Where(q => targetType.IsAssignableFrom(q.GetType()))
                     .Select(q => (I_1099_DIV)q).ToList();
 
             return items;
@@ -62,9 +62,7 @@ namespace LanviLor.Forms2026
             {
                 // The cast assumes the concrete _1099_DIV type; another I_1099_DIV implementation
                 // becomes null and fails on ToFieldData.
-                var tt = form as _1099_DIV;
-                var lfd = tt.ToFieldData();
-                data.Add(lfd);
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             List<List<FieldData>> allData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
@@ -76,9 +74,9 @@ namespace LanviLor.Forms2026
             // gives a null stream.
             Generate generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
+            foreach (var pageData in allData)
             {
-                generate.ApplyDataToPage(lfd);
+                generate.ApplyDataToPage(pageData);
             }
 
             // Saved to a temp file and read back whole so the file can be removed before the
@@ -106,9 +104,7 @@ namespace LanviLor.Forms2026
 
             foreach (I_1099_DIV form in formsToPrint)
             {
-                var tt = form as _1099_DIV;
-                var lfd = tt.ToFieldData();
-                data.Add(lfd);
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             List<List<FieldData>> allData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
@@ -118,9 +114,9 @@ namespace LanviLor.Forms2026
 
             Generate generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
+            foreach (var pageData in allData)
             {
-                generate.ApplyDataToPage(lfd);
+                generate.ApplyDataToPage(pageData);
             }
 
             // Physical printing goes through files saved by the generator, with offsets applied
@@ -141,23 +137,23 @@ namespace LanviLor.Forms2026
 
             if (sameRecipientPerPage)
             {
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
                     List<FieldData> dataPerPage = new List<FieldData>();
                     // Recipient mode fills every slot on a page with the same form, giving one
                     // page per form.
                     for (int formNo = 1; formNo <= numberOfFormsPerPage; ++formNo)
                     {
-                        foreach (var data_one in onefile)
+                        foreach (var field in formFields)
                         {
-                            var new_data_one = data_one.Clone();
+                            var clonedField = field.Clone();
                             // Only fields marked with "#" are numbered per slot, e.g. "Amount#"
                             // becomes "Amount#1"; other names stay as they are.
-                            if (new_data_one.Name.Contains("#"))
+                            if (clonedField.Name.Contains("#"))
                             {
-                                new_data_one.Name = $"{new_data_one.Name}{formNo}";
+                                clonedField.Name = $"{clonedField.Name}{formNo}";
                             }
-                            dataPerPage.Add(new_data_one);
+                            dataPerPage.Add(clonedField);
                         }
                         if (defaultData.Count > 0)
                         {
@@ -173,16 +169,16 @@ namespace LanviLor.Forms2026
             {
                 int formNo = 1;
                 var dataPerPage = new List<FieldData>();
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
-                    foreach (var data_one in onefile)
+                    foreach (var field in formFields)
                     {
-                        var new_data_one = data_one.Clone();
-                        if (new_data_one.Name.Contains("#"))
+                        var clonedField = field.Clone();
+                        if (clonedField.Name.Contains("#"))
                         {
-                            new_data_one.Name = $"{new_data_one.Name}{formNo}";
+                            clonedField.Name = $"{clonedField.Name}{formNo}";
                         }
-                        dataPerPage.Add(new_data_one);
+                        dataPerPage.Add(clonedField);
                     }
                     if (defaultData.Count > 0)
                     {

@@ -38,10 +38,10 @@ namespace LanviLor.Forms2026
         /// </summary>
         public List<I_1099_DIV> ExtractOperableItems(List<object> objects)
         {
-            Type t1 = typeof(I_1099_DIV);
+            Type targetType = typeof(I_1099_DIV);
 
             var items = objects
-                    .Where(q => t1.IsAssignableFrom(q.GetType()))
+                    .Where(q => targetType.IsAssignableFrom(q.GetType()))
                     .Select(q => (I_1099_DIV)q).ToList();
 
             return items;
@@ -63,9 +63,7 @@ namespace LanviLor.Forms2026
             {
                 // This cast assumes every I_1099_DIV here is a _1099_DIV; any other implementation
                 // gives null and fails on ToFieldData.
-                var tt = form as _1099_DIV;
-                var lfd = tt.ToFieldData();
-                data.Add(lfd);
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             // Pages are built in the order the forms were passed, and that order is kept in the
@@ -79,9 +77,9 @@ namespace LanviLor.Forms2026
             // stream from GetManifestResourceStream.
             Generate generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
+            foreach (var pageData in allData)
             {
-                generate.ApplyDataToPage(lfd);
+                generate.ApplyDataToPage(pageData);
             }
 
             // The document is saved to disk and read back so the temp file can be deleted before
@@ -109,9 +107,7 @@ namespace LanviLor.Forms2026
 
             foreach (I_1099_DIV form in formsToPrint)
             {
-                var tt = form as _1099_DIV;
-                var lfd = tt.ToFieldData();
-                data.Add(lfd);
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             List<List<FieldData>> allData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
@@ -121,9 +117,9 @@ namespace LanviLor.Forms2026
 
             Generate generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
+            foreach (var pageData in allData)
             {
-                generate.ApplyDataToPage(lfd);
+                generate.ApplyDataToPage(pageData);
             }
 
             // Physical printing works from files saved by the generator, with the offsets shifting
@@ -144,23 +140,23 @@ namespace LanviLor.Forms2026
 
             if (sameRecipientPerPage)
             {
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
                     List<FieldData> dataPerPage = new List<FieldData>();
                     // Recipient mode repeats the same form on every slot of its page, so each form
                     // gets a page of its own.
                     for (int formNo = 1; formNo <= numberOfFormsPerPage; ++formNo)
                     {
-                        foreach (var data_one in onefile)
+                        foreach (var field in formFields)
                         {
-                            var new_data_one = data_one.Clone();
+                            var clonedField = field.Clone();
                             // Only template fields marked with "#" are repeated per slot; the slot
                             // number is appended, e.g. "Amount#" becomes "Amount#1".
-                            if (new_data_one.Name.Contains("#"))
+                            if (clonedField.Name.Contains("#"))
                             {
-                                new_data_one.Name = $"{new_data_one.Name}{formNo}";
+                                clonedField.Name = $"{clonedField.Name}{formNo}";
                             }
-                            dataPerPage.Add(new_data_one);
+                            dataPerPage.Add(clonedField);
                         }
                         if (defaultData.Count > 0)
                         {
@@ -176,16 +172,16 @@ namespace LanviLor.Forms2026
             {
                 int formNo = 1;
                 var dataPerPage = new List<FieldData>();
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
-                    foreach (var data_one in onefile)
+                    foreach (var field in formFields)
                     {
-                        var new_data_one = data_one.Clone();
-                        if (new_data_one.Name.Contains("#"))
+                        var clonedField = field.Clone();
+                        if (clonedField.Name.Contains("#"))
                         {
-                            new_data_one.Name = $"{new_data_one.Name}{formNo}";
+                            clonedField.Name = $"{clonedField.Name}{formNo}";
                         }
-                        dataPerPage.Add(new_data_one);
+                        dataPerPage.Add(clonedField);
                     }
                     if (defaultData.Count > 0)
                     {

@@ -37,9 +37,9 @@ namespace LanviLor.Forms2026
         /// </summary>
         public List<I_1099_DIV> ExtractOperableItems(List<object> objects)
         {
-            Type t1 = typeof(I_1099_DIV);
+            Type targetType = typeof(I_1099_DIV);
             var items = objects
-                    .Where(q => t1.IsAssignableFrom(q.GetType()))
+                    .Where(q => targetType.IsAssignableFrom(q.GetType()))
                     .Select(q => (I_1099_DIV)q).ToList();
             return items;
         }
@@ -56,8 +56,7 @@ namespace LanviLor.Forms2026
             {
                 // Relies on every I_1099_DIV here being a _1099_DIV; otherwise the cast yields
                 // null and ToFieldData throws.
-                var tt = form as _1099_DIV;
-                data.Add(tt.ToFieldData());
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             var allData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
@@ -66,8 +65,8 @@ namespace LanviLor.Forms2026
             var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
             var generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
-                generate.ApplyDataToPage(lfd);
+            foreach (var pageData in allData)
+                generate.ApplyDataToPage(pageData);
 
             // The saved file is read fully into memory and then deleted, so the returned stream
             // outlives the temp file.
@@ -89,8 +88,7 @@ namespace LanviLor.Forms2026
             List<List<FieldData>> data = new List<List<FieldData>>();
             foreach (I_1099_DIV form in formsToPrint)
             {
-                var tt = form as _1099_DIV;
-                data.Add(tt.ToFieldData());
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             var allData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
@@ -99,8 +97,8 @@ namespace LanviLor.Forms2026
             var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
             var generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
-                generate.ApplyDataToPage(lfd);
+            foreach (var pageData in allData)
+                generate.ApplyDataToPage(pageData);
 
             // The physical path prints from files the generator saves, adjusting position and size
             // for pre-printed stock.
@@ -117,21 +115,21 @@ namespace LanviLor.Forms2026
 
             if (sameRecipientPerPage)
             {
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
                     var dataPerPage = new List<FieldData>();
                     // In recipient mode both slots of a page carry the same form, so three forms
                     // make three pages.
                     for (int formNo = 1; formNo <= numberOfFormsPerPage; ++formNo)
                     {
-                        foreach (var data_one in onefile)
+                        foreach (var field in formFields)
                         {
-                            var new_data_one = data_one.Clone();
+                            var clonedField = field.Clone();
                             // Appending the slot number keeps the two copies on a page apart, e.g.
                             // "Box1a#" becomes "Box1a#1" and "Box1a#2".
-                            if (new_data_one.Name.Contains("#"))
-                                new_data_one.Name = $"{new_data_one.Name}{formNo}";
-                            dataPerPage.Add(new_data_one);
+                            if (clonedField.Name.Contains("#"))
+                                clonedField.Name = $"{clonedField.Name}{formNo}";
+                            dataPerPage.Add(clonedField);
                         }
                         if (defaultData.Count > 0)
                             dataPerPage.AddRange(defaultData);
@@ -143,14 +141,14 @@ namespace LanviLor.Forms2026
             {
                 int formNo = 1;
                 var dataPerPage = new List<FieldData>();
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
-                    foreach (var data_one in onefile)
+                    foreach (var field in formFields)
                     {
-                        var new_data_one = data_one.Clone();
-                        if (new_data_one.Name.Contains("#"))
-                            new_data_one.Name = $"{new_data_one.Name}{formNo}";
-                        dataPerPage.Add(new_data_one);
+                        var clonedField = field.Clone();
+                        if (clonedField.Name.Contains("#"))
+                            clonedField.Name = $"{clonedField.Name}{formNo}";
+                        dataPerPage.Add(clonedField);
                     }
                     if (defaultData.Count > 0)
                     {

@@ -48,27 +48,25 @@ namespace LanviLor.Forms2026
                 throw new Exception("No printable forms found");
             }
 
-            var dataReference = new List<List<FieldData>>();
+            var data = new List<List<FieldData>>();
             foreach (var item in printableItems)
             {
-                var asParent = item as _1099_DIV;
                 // Each recipient becomes one list of fields. FillFormsData later gives field names
                 // their slot suffix.
-                var fieldData = asParent.ToFieldData();
-                dataReference.Add(fieldData);
+                data.Add((item as _1099_DIV).ToFieldData());
             }
 
             // Recipient kind puts one recipient per page. Any other kind packs recipients into
             // shared pages.
-            var filledForms = FillFormsData(dataReference, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
+            var filledForms = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
 
             var assembly = Assembly.GetExecutingAssembly();
-            var resourcePath = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate gen = new Generate(resourcePath, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
+            var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+            Generate gen = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
 
-            foreach (var formData in filledForms)
+            foreach (var pageData in filledForms)
             {
-                gen.ApplyDataToPage(formData);
+                gen.ApplyDataToPage(pageData);
             }
 
             // The PDF is saved to a temp file and read fully into memory, so the file can be
@@ -90,23 +88,21 @@ namespace LanviLor.Forms2026
                 throw new Exception("No printable forms found");
             }
 
-            var dataReference = new List<List<FieldData>>();
+            var data = new List<List<FieldData>>();
             foreach (var item in printableItems)
             {
-                var asParent = item as _1099_DIV;
-                var fieldData = asParent.ToFieldData();
-                dataReference.Add(fieldData);
+                data.Add((item as _1099_DIV).ToFieldData());
             }
 
-            var filledForms = FillFormsData(dataReference, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
+            var filledForms = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
 
             var assembly = Assembly.GetExecutingAssembly();
-            var resourcePath = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate gen = new Generate(resourcePath, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
+            var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+            Generate gen = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
 
-            foreach (var formData in filledForms)
+            foreach (var pageData in filledForms)
             {
-                gen.ApplyDataToPage(formData);
+                gen.ApplyDataToPage(pageData);
             }
 
             var paths = gen.SaveToFiles();
@@ -125,21 +121,21 @@ namespace LanviLor.Forms2026
             List<List<FieldData>> results = new List<List<FieldData>>();
             if (sameRecipientPerPage)
             {
-                foreach (var item in data)
+                foreach (var formFields in data)
                 {
                     var formPage = new List<FieldData>();
                     // Recipient mode repeats the same recipient in every slot on its own page. The
                     // full default data is added once per slot.
                     for (int i = 1; i <= numberOfFormsPerPage; i++)
                     {
-                        foreach (var form in item)
+                        foreach (var field in formFields)
                         {
-                            var form_cloned = form.Clone();
-                            if (form_cloned.Name.Contains("#"))
+                            var clonedField = field.Clone();
+                            if (clonedField.Name.Contains("#"))
                             {
-                                form_cloned.Name = form_cloned.Name + i.ToString();
+                                clonedField.Name = clonedField.Name + i.ToString();
                             }
-                            formPage.Add(form_cloned);
+                            formPage.Add(clonedField);
                         }
                         if (defaultData.Count > 0)
                         {
@@ -153,16 +149,16 @@ namespace LanviLor.Forms2026
             {
                 var formNo = 1;
                 var setOfForms = new List<FieldData>();
-                foreach (var item in data)
+                foreach (var formFields in data)
                 {
-                    foreach (var form in item)
+                    foreach (var field in formFields)
                     {
-                        var form_cloned = form.Clone();
-                        if (form_cloned.Name.Contains("#"))
+                        var clonedField = field.Clone();
+                        if (clonedField.Name.Contains("#"))
                         {
-                            form_cloned.Name = form_cloned.Name + formNo.ToString();
+                            clonedField.Name = clonedField.Name + formNo.ToString();
                         }
-                        setOfForms.Add(form_cloned);
+                        setOfForms.Add(clonedField);
                     }
 
                     if (defaultData.Count > 0)

@@ -45,25 +45,23 @@ namespace LanviLor.Forms2026
                 throw new Exception("No printable forms found");
             }
 
-            var dataReference = new List<List<FieldData>>();
+            var data = new List<List<FieldData>>();
             foreach (var item in printableItems)
             {
-                var asParent = item as _1099_DIV;
-                var fieldData = asParent.ToFieldData();
-                dataReference.Add(fieldData);
+                data.Add((item as _1099_DIV).ToFieldData());
             }
 
             // In Recipient kind, both slots on a page hold the same recipient. Otherwise
             // recipients are paired on each page.
-            var filledForms = FillFormsData(dataReference, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
+            var filledForms = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
 
             var assembly = Assembly.GetExecutingAssembly();
-            var resourcePath = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate gen = new Generate(resourcePath, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
+            var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+            Generate gen = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
 
-            foreach (var formData in filledForms)
+            foreach (var pageData in filledForms)
             {
-                gen.ApplyDataToPage(formData);
+                gen.ApplyDataToPage(pageData);
             }
 
             // The PDF is copied from a temp file into memory, and the file is deleted afterwards.
@@ -85,23 +83,21 @@ namespace LanviLor.Forms2026
                 throw new Exception("No printable forms found");
             }
 
-            var dataReference = new List<List<FieldData>>();
+            var data = new List<List<FieldData>>();
             foreach (var item in printableItems)
             {
-                var asParent = item as _1099_DIV;
-                var fieldData = asParent.ToFieldData();
-                dataReference.Add(fieldData);
+                data.Add((item as _1099_DIV).ToFieldData());
             }
 
-            var filledForms = FillFormsData(dataReference, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
+            var filledForms = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
 
             var assembly = Assembly.GetExecutingAssembly();
-            var resourcePath = assembly.GetManifestResourceStream(RESOURCE_NAME);
-            Generate gen = new Generate(resourcePath, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
+            var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
+            Generate gen = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Double_siding);
 
-            foreach (var formData in filledForms)
+            foreach (var pageData in filledForms)
             {
-                gen.ApplyDataToPage(formData);
+                gen.ApplyDataToPage(pageData);
             }
 
             var paths = gen.SaveToFiles();
@@ -119,21 +115,21 @@ namespace LanviLor.Forms2026
             List<List<FieldData>> results = new List<List<FieldData>>();
             if (sameRecipientPerPage)
             {
-                foreach (var item in data)
+                foreach (var formFields in data)
                 {
                     var formPage = new List<FieldData>();
                     // Each slot gets another copy of the same recipient, plus the full default
                     // data again.
                     for (int i = 1; i <= numberOfFormsPerPage; i++)
                     {
-                        foreach (var form in item)
+                        foreach (var field in formFields)
                         {
-                            var form_cloned = form.Clone();
-                            if (form_cloned.Name.Contains("#"))
+                            var clonedField = field.Clone();
+                            if (clonedField.Name.Contains("#"))
                             {
-                                form_cloned.Name = form_cloned.Name + i.ToString();
+                                clonedField.Name = clonedField.Name + i.ToString();
                             }
-                            formPage.Add(form_cloned);
+                            formPage.Add(clonedField);
                         }
                         if (defaultData.Count > 0)
                         {
@@ -147,16 +143,16 @@ namespace LanviLor.Forms2026
             {
                 var formNo = 1;
                 var setOfForms = new List<FieldData>();
-                foreach (var item in data)
+                foreach (var formFields in data)
                 {
-                    foreach (var form in item)
+                    foreach (var field in formFields)
                     {
-                        var form_cloned = form.Clone();
-                        if (form_cloned.Name.Contains("#"))
+                        var clonedField = field.Clone();
+                        if (clonedField.Name.Contains("#"))
                         {
-                            form_cloned.Name = form_cloned.Name + formNo.ToString();
+                            clonedField.Name = clonedField.Name + formNo.ToString();
                         }
-                        setOfForms.Add(form_cloned);
+                        setOfForms.Add(clonedField);
                     }
 
                     if (defaultData.Count > 0)

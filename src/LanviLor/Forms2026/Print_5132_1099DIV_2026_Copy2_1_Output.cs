@@ -38,9 +38,9 @@ namespace LanviLor.Forms2026
         /// </summary>
         public List<I_1099_DIV> ExtractOperableItems(List<object> objects)
         {
-            Type t1 = typeof(I_1099_DIV);
+            Type targetType = typeof(I_1099_DIV);
             var items = objects
-                    .Where(q => t1.IsAssignableFrom(q.GetType()))
+                    .Where(q => targetType.IsAssignableFrom(q.GetType()))
                     .Select(q => (I_1099_DIV)q).ToList();
             return items;
         }
@@ -55,8 +55,7 @@ namespace LanviLor.Forms2026
             List<List<FieldData>> data = new List<List<FieldData>>();
             foreach (I_1099_DIV form in formsToPrint)
             {
-                var tt = form as _1099_DIV;
-                data.Add(tt.ToFieldData());
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             var allData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
@@ -65,8 +64,8 @@ namespace LanviLor.Forms2026
             var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
             var generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
-                generate.ApplyDataToPage(lfd);
+            foreach (var pageData in allData)
+                generate.ApplyDataToPage(pageData);
 
             // The PDF is copied into memory and the temp file deleted, so the caller owns a
             // self-contained stream.
@@ -90,8 +89,7 @@ namespace LanviLor.Forms2026
             {
                 // Assumes each I_1099_DIV here is a _1099_DIV; any other type casts to null and
                 // ToFieldData throws.
-                var tt = form as _1099_DIV;
-                data.Add(tt.ToFieldData());
+                data.Add((form as _1099_DIV).ToFieldData());
             }
 
             var allData = FillFormsData(data, FORMS_PER_PAGE, parameters.FormKind == PrintParameters.FormKindEnum.Recipient, parameters.DefaultData);
@@ -100,8 +98,8 @@ namespace LanviLor.Forms2026
             var resourceStream = assembly.GetManifestResourceStream(RESOURCE_NAME);
             var generate = new Generate(resourceStream, parameters.IsDraft, parameters.PrintType == PrintParameters.PrintTypeEnum.Enrichment);
 
-            foreach (var lfd in allData)
-                generate.ApplyDataToPage(lfd);
+            foreach (var pageData in allData)
+                generate.ApplyDataToPage(pageData);
 
             // Printer output comes from files saved by the generator, shifted by the pre-printed
             // position and size offsets.
@@ -118,21 +116,21 @@ namespace LanviLor.Forms2026
 
             if (sameRecipientPerPage)
             {
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
                     var dataPerPage = new List<FieldData>();
                     // Recipient mode prints the same form in both slots, so each form takes a full
                     // page.
                     for (int formNo = 1; formNo <= numberOfFormsPerPage; ++formNo)
                     {
-                        foreach (var data_one in onefile)
+                        foreach (var field in formFields)
                         {
-                            var new_data_one = data_one.Clone();
+                            var clonedField = field.Clone();
                             // Numbering "#" fields by slot keeps both forms on a page apart, e.g.
                             // "Box1a#" becomes "Box1a#1" and "Box1a#2".
-                            if (new_data_one.Name.Contains("#"))
-                                new_data_one.Name = $"{new_data_one.Name}{formNo}";
-                            dataPerPage.Add(new_data_one);
+                            if (clonedField.Name.Contains("#"))
+                                clonedField.Name = $"{clonedField.Name}{formNo}";
+                            dataPerPage.Add(clonedField);
                         }
                         if (defaultData.Count > 0)
                             dataPerPage.AddRange(defaultData);
@@ -144,14 +142,14 @@ namespace LanviLor.Forms2026
             {
                 int formNo = 1;
                 var dataPerPage = new List<FieldData>();
-                foreach (var onefile in data)
+                foreach (var formFields in data)
                 {
-                    foreach (var data_one in onefile)
+                    foreach (var field in formFields)
                     {
-                        var new_data_one = data_one.Clone();
-                        if (new_data_one.Name.Contains("#"))
-                            new_data_one.Name = $"{new_data_one.Name}{formNo}";
-                        dataPerPage.Add(new_data_one);
+                        var clonedField = field.Clone();
+                        if (clonedField.Name.Contains("#"))
+                            clonedField.Name = $"{clonedField.Name}{formNo}";
+                        dataPerPage.Add(clonedField);
                     }
                     if (defaultData.Count > 0)
                     {

@@ -345,9 +345,7 @@ namespace FireFormData.Forms2026
             if (formError.Length > 0) fields.Add(string.Format("\"{0}\":\"{1}\"", "form", formError));
 
             // With no errors, the payload is "{  }" and valid stays true.
-            var message_ = "{ " + string.Join(", ", fields) + " }";
-
-            return new ValidationResult(Id, valid, message_);
+            return new ValidationResult(Id, valid, "{ " + string.Join(", ", fields) + " }");
         }
 
         private void FormValidation()

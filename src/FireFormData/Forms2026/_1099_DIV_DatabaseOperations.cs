@@ -69,31 +69,31 @@ namespace FireFormData.Forms2026
                 return ExecuteSql(ChangeListType(dataItems), sql, _connection, _transaction);
             }
 
-            //Create ConcurrentBag for all the returned error messages from Partition calls
-            ConcurrentBag<DatabaseOperationResult> ErrorMessages = new ConcurrentBag<DatabaseOperationResult>();
+            //Create ConcurrentBag for all the returned results from Partition calls
+            ConcurrentBag<DatabaseOperationResult> chunkResults = new ConcurrentBag<DatabaseOperationResult>();
 
             // Large batches are sent as chunks of 500 rows, one after another, on the same
             // connection and transaction. For example, 2300 items become chunks of 500, 500, 500,
             // 500 and 300, which is five INSERT commands.
             foreach (List<object> dataItemsSet in SplitItemsByFormtype.ChunkBy(dataItems, 500))
             {
-                var errorMsg = ExecuteSql(ChangeListType(dataItemsSet), sql, _connection, _transaction);
-                ErrorMessages.Add(errorMsg);
+                var chunkResult = ExecuteSql(ChangeListType(dataItemsSet), sql, _connection, _transaction);
+                chunkResults.Add(chunkResult);
             }
 
             // The first failed result found is returned. ConcurrentBag gives no order, so with
             // several failures it is not fixed which chunk's error comes back.
-            foreach (var errorMsg in ErrorMessages)
+            foreach (var chunkResult in chunkResults)
             {
-                if (!errorMsg.Success)
+                if (!chunkResult.Success)
                 {
-                    return errorMsg;
+                    return chunkResult;
                 }
             }
 
             // This is reached only when every chunk succeeded, so any result taken from the bag is
             // a success.
-            ErrorMessages.TryTake(out DatabaseOperationResult result);
+            chunkResults.TryTake(out DatabaseOperationResult result);
 
             return result;
         }
@@ -180,7 +180,7 @@ namespace FireFormData.Forms2026
                 _connection.Open();
             }
 
-            DatabaseOperationResult exceptionMessage;
+            DatabaseOperationResult result;
             using (var cmd = new SqlCommand())
             {
                 // The transaction given in SetConnection must belong to this same connection, or
@@ -222,18 +222,18 @@ namespace FireFormData.Forms2026
                         }
                     }
 
-                    exceptionMessage = new DatabaseOperationResult(true, null, "");
+                    result = new DatabaseOperationResult(true, null, "");
                 }
                 catch (Exception ex)
                 {
                     // The failed result carries the SQL text so the statement that failed can be
                     // seen. No parameter values are included.
-                    exceptionMessage = new DatabaseOperationResult(false, ex, sql);
+                    result = new DatabaseOperationResult(false, ex, sql);
                 }
 
             }
 
-            return exceptionMessage;
+            return result;
         }
         private I_1099_DIV FindDataObjectUsingDataRow(DataRow row)
         {
@@ -529,7 +529,7 @@ namespace FireFormData.Forms2026
                 connection.Open();
             }
 
-            DatabaseOperationResult exceptionMessage;
+            DatabaseOperationResult result;
             using (var cmd = new SqlCommand())
             {
                 if (transaction != null)
@@ -547,16 +547,16 @@ namespace FireFormData.Forms2026
                 try
                 {
                     cmd.ExecuteNonQuery();
-                    exceptionMessage = new DatabaseOperationResult(true, null, "");
+                    result = new DatabaseOperationResult(true, null, "");
                 }
                 catch (Exception ex)
                 {
                     // Errors are returned rather than thrown, so callers must check Success.
-                    exceptionMessage = new DatabaseOperationResult(false, ex, sql);
+                    result = new DatabaseOperationResult(false, ex, sql);
                 }
             }
 
-            return exceptionMessage;
+            return result;
         }
 
         private DataTable GetDataIntoTableValue(List<I_1099_DIV> dataItems)
